@@ -1,0 +1,18 @@
+using TMPro;
+using UnityEngine;
+
+public class DropdownSample : MonoBehaviour
+{
+    [SerializeField] private TextMeshProUGUI text;
+    [SerializeField] private TMP_Dropdown dropdownWithoutPlaceholder;
+    [SerializeField] private TMP_Dropdown dropdownWithPlaceholder;
+
+    public void OnButtonClick()
+    {
+        // A value of -1 means no option is chosen, and only the placeholder dropdown is checked
+        // for it.
+        text.text = dropdownWithPlaceholder.value > -1
+            ? "Selected values:\n" + dropdownWithoutPlaceholder.value.ToString() + " - " + dropdownWithPlaceholder.value.ToString()
+            : "Error: Please make a selection";
+    }
+}
