@@ -29,7 +29,7 @@ public class SceneLoader : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.S) && OpenSetup || OpenSetup)
+        if (Input.GetKeyDown(KeyCode.S) || OpenSetup)
         {
             LoadSetupScene();
         }
