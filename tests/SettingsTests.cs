@@ -159,6 +159,8 @@ public class SettingsTests
         Sprite cta = Program.Find<Image>("CTA").sprite;
         Assert.Equal("CTA", cta.name);
         Assert.Same(loaded, cta.texture);
+        Assert.Equal((73f, 149f, 1155f, 53f), (cta.rect.x, cta.rect.y, cta.rect.width, cta.rect.height));
+        Assert.Equal((0.5f, 0.5f), (cta.pivot.x, cta.pivot.y));
 
         Program.Run("click browse");
         Assert.Same(loaded, textures.currentTexture);

@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine: vectors, rotations, colours and rectangles as Unity defines them.
 // System.Numerics does the quaternion work.
 using System;
-using System.Globalization;
 using Num = System.Numerics;
 
 namespace UnityEngine
@@ -76,11 +75,6 @@ namespace UnityEngine
         {
             Vector3 d = a - b;
             return MathF.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
         }
 
         internal Num.Vector3 ToNumerics() => new Num.Vector3(x, y, z);
@@ -215,11 +209,6 @@ namespace UnityEngine
 
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Rect

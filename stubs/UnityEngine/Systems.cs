@@ -32,7 +32,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Space,
         S
     }

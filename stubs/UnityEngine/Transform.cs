@@ -20,11 +20,7 @@ namespace UnityEngine
 
         public Transform root => parent == null ? this : parent.root;
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
+        public Vector3 localEulerAngles => localRotation.eulerAngles;
 
         public Vector3 position
         {
