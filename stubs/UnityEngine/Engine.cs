@@ -63,8 +63,8 @@ namespace UnityEngine
             }
             Input.EndFrame();
 
-            foreach (Object obj in destroyQueue.ToList())
-                DestroyNow(obj);
+            foreach (GameObject go in destroyQueue.OfType<GameObject>().ToList())
+                DestroyNow(go);
             destroyQueue.Clear();
 
             if (pendingLoad >= 0)
@@ -82,19 +82,9 @@ namespace UnityEngine
             buildScenes[index].build();
         }
 
-        private static void DestroyNow(Object obj)
+        // The scripts destroy only whole objects.
+        private static void DestroyNow(GameObject go)
         {
-            GameObject go = obj as GameObject;
-            if (go == null)
-            {
-                if (obj is Component component && component)
-                {
-                    (component as MonoBehaviour)?.Disable();
-                    component.gameObject.components.Remove(component);
-                    component.destroyed = true;
-                }
-                return;
-            }
             if (go.activeInHierarchy)
                 go.ForHierarchy(b => b.Disable());
             go.transform.SetParent(null);
