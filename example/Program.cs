@@ -47,7 +47,7 @@ public static class Program
     public static void Wait(float seconds)
     {
         for (int i = 0; i < Math.Round(seconds / FrameTime); i++)
-            Engine.Frame(FrameTime);
+            Frame();
     }
 
     // The active component of that type on the named object.
@@ -56,42 +56,96 @@ public static class Program
         return Object.FindObjectsOfType<T>().FirstOrDefault(o => o.name == name);
     }
 
+    public const string Commands = "Commands: wait SECONDS, drag DX DY SECONDS, key NAME, pick OBJECT INDEX, toggle OBJECT, click BUTTON, quit";
+
+    // A word of a command that names nothing here, or is missing.
+    private class NotUnderstood : Exception
+    {
+        public NotUnderstood(string message) : base(message)
+        {
+        }
+    }
+
+    // Whether the last frame that the host ran loaded a scene.
+    private static bool loaded;
+
+    // Runs one command; after a frame that loaded a scene, one more, so the new scene has started.
     public static void Run(string command)
     {
         string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return;
-        switch (words[0])
+        loaded = false;
+        try
         {
-            case "wait":
-                Wait(Number(words[1]));
-                return;
-            case "drag":
-                Drag(Number(words[1]), Number(words[2]), Number(words[3]));
-                return;
-            case "key":
-                Input.PressKey(Enum.Parse<KeyCode>(words[1], true));
-                break;
-            case "pick":
-                Find<Dropdown>(words[1]).value = int.Parse(words[2]);
-                break;
-            case "toggle":
-                Toggle toggle = Find<Toggle>(words[1]);
-                toggle.isOn = !toggle.isOn;
-                break;
-            case "click":
-                buttons[words[1]]();
-                break;
-            default:
-                Console.WriteLine("Commands: wait SECONDS, drag DX DY SECONDS, key NAME, pick OBJECT INDEX, toggle OBJECT, click BUTTON, quit");
-                return;
+            switch (words[0])
+            {
+                case "wait":
+                    Wait(Number(words, 1));
+                    break;
+                case "drag":
+                    Drag(Number(words, 1), Number(words, 2), Number(words, 3));
+                    break;
+                case "key":
+                    if (!Enum.TryParse(Word(words, 1), true, out KeyCode key) || !Enum.IsDefined(key))
+                        throw new NotUnderstood("\"" + words[1] + "\" is no key");
+                    Input.PressKey(key);
+                    Frame();
+                    break;
+                case "pick":
+                    Named<Dropdown>(words, 1).value = (int)Number(words, 2);
+                    Frame();
+                    break;
+                case "toggle":
+                    Toggle toggle = Named<Toggle>(words, 1);
+                    toggle.isOn = !toggle.isOn;
+                    Frame();
+                    break;
+                case "click":
+                    if (!buttons.TryGetValue(Word(words, 1), out Action click))
+                        throw new NotUnderstood("\"" + words[1] + "\" is no button here");
+                    click();
+                    Frame();
+                    break;
+                default:
+                    throw new NotUnderstood("\"" + words[0] + "\" is no command");
+            }
         }
-        Engine.Frame(FrameTime);
+        catch (NotUnderstood mistake)
+        {
+            Console.WriteLine("Not understood: " + mistake.Message);
+            Console.WriteLine(Commands);
+            return;
+        }
+        if (loaded)
+            Frame();
     }
 
-    private static float Number(string word)
+    private static void Frame()
     {
-        return float.Parse(word, CultureInfo.InvariantCulture);
+        Scene scene = SceneManager.GetActiveScene();
+        Engine.Frame(FrameTime);
+        loaded = SceneManager.GetActiveScene() != scene;
+    }
+
+    private static string Word(string[] words, int index)
+    {
+        if (index >= words.Length)
+            throw new NotUnderstood("\"" + words[0] + "\" needs more words");
+        return words[index];
+    }
+
+    private static float Number(string[] words, int index)
+    {
+        if (!float.TryParse(Word(words, index), NumberStyles.Float, CultureInfo.InvariantCulture, out float number))
+            throw new NotUnderstood("\"" + words[index] + "\" is no number");
+        return number;
+    }
+
+    // The named object's component, or a mistake.
+    private static T Named<T>(string[] words, int index) where T : Object
+    {
+        return Find<T>(Word(words, index)) ?? throw new NotUnderstood("\"" + words[index] + "\" is no " + typeof(T).Name + " here");
     }
 
     // A left mouse drag spread over that time.
@@ -99,14 +153,14 @@ public static class Program
     {
         int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
         Input.SetMouseButton(true);
-        Engine.Frame(FrameTime);
+        Frame();
         for (int i = 0; i < frames; i++)
         {
             Input.mousePosition += new Vector3(dx / frames, dy / frames, 0f);
-            Engine.Frame(FrameTime);
+            Frame();
         }
         Input.SetMouseButton(false);
-        Engine.Frame(FrameTime);
+        Frame();
     }
 
     // What a visitor would see.
@@ -114,6 +168,15 @@ public static class Program
     {
         Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
         Console.WriteLine("Shown: " + string.Join(", ", Object.FindObjectsOfType<GameObject>().Select(o => o.name)));
+        Console.WriteLine("  Screen: " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : " windowed")
+            + ", frame rate " + Application.targetFrameRate + ", V-sync " + QualitySettings.vSyncCount
+            + ", quality " + QualitySettings.names[QualitySettings.GetQualityLevel()]);
+        TouchRotateObject shoe = Find<TouchRotateObject>("Shoe");
+        if (shoe != null)
+        {
+            Vector3 angles = shoe.transform.rotation.eulerAngles;
+            Console.WriteLine("  Shoe rotation: " + string.Join(", ", new[] { angles.x, angles.y, angles.z }.Select(a => (int)Math.Round(a) % 360)));
+        }
         foreach (Animator animator in Object.FindObjectsOfType<Animator>())
         {
             var set = animator.parameters.Where(p => animator.GetBool(p.name))

@@ -223,4 +223,26 @@ public class SettingsTests
         sample.OnButtonClick();
         Assert.Equal("Selected values:\n2 - 0", text.text);
     }
+
+    [Fact]
+    public void TheHostShowsTheStartedSceneAndTheSettingsAndAnswersMistakesWithoutEnding()
+    {
+        PlayerPrefs.DeleteAll();
+        Console.SetIn(new StringReader("key S\npick FPSDropdown 2\ntoggle FullscreenToggle\npick NoSuch 1\nclick nosuch\nwait soon\nkey\nwait 0.1\nquit\n"));
+        string[] shown = Play.Log(Program.Main).Split("Scene: ");
+        Assert.Equal(10, shown.Length);
+        Assert.Contains("frame rate 60,", shown[2]);
+        Assert.Contains("FPSDropdown: 60", shown[2]);
+        Assert.Contains("frame rate 120,", shown[3]);
+        Assert.Contains(" fullscreen, frame rate 120,", shown[4]);
+        Assert.Contains("Not understood: \"NoSuch\" is no Dropdown here", shown[4]);
+        Assert.Contains(Program.Commands, shown[4]);
+        Assert.Contains("\"nosuch\" is no button here", shown[5]);
+        Assert.Contains("\"soon\" is no number", shown[6]);
+        Assert.Contains("\"key\" needs more words", shown[7]);
+        Assert.StartsWith("SetupScene", shown[9]);
+
+        Console.SetIn(new StringReader("wait 4\ndrag 30 0 2\n"));
+        Assert.EndsWith("Shoe rotation: 0, 310, 0", Play.Log(Program.Main).Split("Scene: ").Last().Split('\n').Last(l => l.Contains("Shoe")).TrimEnd());
+    }
 }
