@@ -174,7 +174,7 @@ public static class Program
         TouchRotateObject shoe = Find<TouchRotateObject>("Shoe");
         if (shoe != null)
         {
-            Vector3 angles = shoe.transform.rotation.eulerAngles;
+            Vector3 angles = shoe.transform.localEulerAngles;
             Console.WriteLine("  Shoe rotation: " + string.Join(", ", new[] { angles.x, angles.y, angles.z }.Select(a => (int)Math.Round(a) % 360)));
         }
         foreach (Animator animator in Object.FindObjectsOfType<Animator>())

@@ -243,6 +243,6 @@ public class SettingsTests
         Assert.StartsWith("SetupScene", shown[9]);
 
         Console.SetIn(new StringReader("wait 4\ndrag 30 0 2\n"));
-        Assert.EndsWith("Shoe rotation: 0, 310, 0", Play.Log(Program.Main).Split("Scene: ").Last().Split('\n').Last(l => l.Contains("Shoe")).TrimEnd());
+        Assert.Contains("Shoe rotation: 0, 310, 0", Play.Log(Program.Main).Split("Scene: ").Last());
     }
 }

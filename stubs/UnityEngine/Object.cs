@@ -256,8 +256,8 @@ namespace UnityEngine
 
         internal bool Ready => Engine.frameCount >= resumeFrame && Time.now >= resumeTime - 1e-5 && (until == null || until());
 
-        // Runs to the next yield; false once the coroutine has ended.
-        internal bool Step()
+        // Runs to the next yield, or to the end.
+        internal void Step()
         {
             until = null;
             resumeTime = 0;
@@ -295,10 +295,9 @@ namespace UnityEngine
                 {
                     until = waitUntil.predicate;
                 }
-                return true;
+                return;
             }
             Engine.coroutines.Remove(this);
-            return false;
         }
     }
 
