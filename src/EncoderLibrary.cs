@@ -14,7 +14,7 @@ public class EncoderLibrary : MonoBehaviour
 
     void ReadEncoder(string data)
     {
-        // int.Parse throws on any line that is not a plain integer.
-        slider.value = int.Parse(data);
+        // A line that is not a plain integer, such as a partial one, leaves the slider as it is.
+        if (int.TryParse(data, out int value)) slider.value = value;
     }
 }

@@ -43,6 +43,7 @@ public class GameDirectorTwo : MonoBehaviour
     // internal
     private bool spawnTriggered = false;
     private bool finalSequenceRunning = false; // Flag for custom final sequence
+    private Coroutine hotspotSequence;         // the running PlayHotspotSequence, stopped on reset
     /// <summary>
     /// Last-seen activeSelf per hotspot, so a change from active to inactive is seen once as a
     /// trigger.
@@ -156,6 +157,8 @@ public class GameDirectorTwo : MonoBehaviour
         if (!ResetExperience) return;
 
         SetAllHotspotsSpawn(false);
+        // A sequence still playing stops here, so it cannot finish into the next session.
+        if (hotspotSequence != null) StopCoroutine(hotspotSequence);
 
         bootUpTimer = bootUpTimerInitial;
         spawnTriggered = false;
@@ -182,6 +185,11 @@ public class GameDirectorTwo : MonoBehaviour
             }
 
             played[i] = false;
+            // Turns off what a stopped sequence had switched on.
+            if (hotspotComponents[i] != null) hotspotComponents[i].SetSelected(false);
+            var keys = GetAnimKeysForIndex(i);
+            UiAnimation.SetBool(keys.uiParamOn, false);
+            MeshAnimtion.SetBool(keys.meshParamOn, false);
         }
         totalHotspotsPlayed = 0;
     }
@@ -281,7 +289,7 @@ public class GameDirectorTwo : MonoBehaviour
                 currentSelectedHotspot = closestHotspot.hotspotID;
 
                 // Start the playback sequence for this hotspot
-                StartCoroutine(PlayHotspotSequence(idx));
+                hotspotSequence = StartCoroutine(PlayHotspotSequence(idx));
             }
 
             // reset selection timer so reselection can happen later while not busy / not have ticked
@@ -333,7 +341,7 @@ public class GameDirectorTwo : MonoBehaviour
         }
 
         Debug.Log($"Hotspot {index} has been turned off -> triggering action.");
-        StartCoroutine(PlayHotspotSequence(index));
+        hotspotSequence = StartCoroutine(PlayHotspotSequence(index));
     }
 
     // -------------------
@@ -459,6 +467,9 @@ public class GameDirectorTwo : MonoBehaviour
 
         yield return new WaitForSeconds(finalVideoLength); // Custom delay
 
+        // The end video has played: hide it and turn its animator bool off.
+        VideoAnimation.SetBool("PlayVideo", false);
+        if (endVideo != null) endVideo.SetActive(false);
         isBusy = false;
 
         finalSequenceRunning = false;

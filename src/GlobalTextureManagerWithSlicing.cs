@@ -91,6 +91,7 @@ public class GlobalTextureManagerWithSlicing : MonoBehaviour
         else
         {
             Debug.LogError("Failed to load updated texture.");
+            Destroy(newTexture);
         }
     }
 
@@ -145,6 +146,7 @@ public class GlobalTextureManagerWithSlicing : MonoBehaviour
         {
             // 100 pixels per world unit.
             Sprite slice = Sprite.Create(currentTexture, data.rect, data.pivot, 100f);
+            if (slice == null) continue; // a smaller image gives only the slices that fit in it
             slice.name = data.name;
             slicedSprites.Add(slice);
         }

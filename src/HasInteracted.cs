@@ -35,11 +35,11 @@ public class HasInteracted : MonoBehaviour
         // Uses the x, y and z values from the previous frame, so the flag is one frame behind the
         // new differences.
         ProbablyInteracted = x > interactionThreshold || y > interactionThreshold || z > interactionThreshold;
-        // Compares Euler values in the 0–360 range per axis, so a turn across 0° reads as a large
-        // change, for example 359° against 1° gives 358.
-        x = Mathf.Abs(Mathf.Abs(rotatingTarget.localRotation.eulerAngles.x) - Mathf.Abs(initialRelative.eulerAngles.x));
-        y = Mathf.Abs(Mathf.Abs(rotatingTarget.localRotation.eulerAngles.y) - Mathf.Abs(initialRelative.eulerAngles.y));
-        z = Mathf.Abs(Mathf.Abs(rotatingTarget.localRotation.eulerAngles.z) - Mathf.Abs(initialRelative.eulerAngles.z));
+        // Takes the shortest difference per Euler axis, so a turn across 0° reads as small, for
+        // example 359° against 1° gives 2.
+        x = Mathf.Abs(Mathf.DeltaAngle(initialRelative.eulerAngles.x, rotatingTarget.localRotation.eulerAngles.x));
+        y = Mathf.Abs(Mathf.DeltaAngle(initialRelative.eulerAngles.y, rotatingTarget.localRotation.eulerAngles.y));
+        z = Mathf.Abs(Mathf.DeltaAngle(initialRelative.eulerAngles.z, rotatingTarget.localRotation.eulerAngles.z));
         debugHasInteracted = ProbablyInteracted;
 
     }

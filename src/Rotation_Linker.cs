@@ -27,7 +27,7 @@ public class Rotation_Linker : MonoBehaviour
     /// True at startup and after reaching rest; false only while moving to rest.
     /// </summary>
     public bool IsReset { get; private set; } = true;
-    private Quaternion startingRotation;
+    private Quaternion startingRotation = Quaternion.identity;
     private bool hasCaptured = false;
 
     void Start()

@@ -10,9 +10,9 @@ public class UduinoShortCall : MonoBehaviour
 	
     void Update()
     {
-	    // The reply must be a plain integer string, because int.Parse throws on anything else.
+	    // A reply that is not a plain integer string leaves sensorOne as it is.
 	    UduinoManager.Instance.Read("mySensor", (data) => {
-		    sensorOne = int.Parse(data);
+		    if (int.TryParse(data, out int value)) sensorOne = value;
 	    });
 	}
 }

@@ -141,9 +141,10 @@ public class Veldaza_GameDirector : MonoBehaviour
         {
             endvideo();
         }
-        // Fires only when all four ticks are on, sets ResetApp and turns the ticks off so it fires
-        // once per set.
-        if (hyperzonetick.gameObject.activeSelf == true && striketick.gameObject.activeSelf == true && rodstick.gameObject.activeSelf == true && locktick.gameObject.activeSelf == true)
+        // Fires only when all four ticks are on and the last feature has ended, sets ResetApp and
+        // turns the ticks off so it fires once per set.
+        if (hyperzonetick.gameObject.activeSelf == true && striketick.gameObject.activeSelf == true && rodstick.gameObject.activeSelf == true && locktick.gameObject.activeSelf == true
+            && !hyperzone && !Strike && !Rods && !Lightlock)
         {
             ResetApp = true;
             hyperzonetick.gameObject.SetActive(false);

@@ -129,21 +129,34 @@ public class ExhibitTests
         Assert.False(director.StartExperience);
         Assert.All(director.hotspotObjects, o => Assert.True(o.activeSelf));
         Assert.All(director.hotspotTicks, o => Assert.False(o.activeSelf));
+        Program.Wait(10f);
+        Assert.False(director.VideoAnimation.GetBool("PlayVideo"));
+        Assert.False(director.endVideo.activeSelf);
     }
 
     [Fact]
-    public void GameDirectorTwoResetsWhenTheShoeStaysStill()
+    public void GameDirectorTwoResetsWhenTheShoeStaysStillEvenMidSequence()
     {
         Play.Scene("MainScene");
+        Program.Find<IdleDetection>("Shoe").idleTimeout = 7f;
         GameDirectorTwo director = Program.Find<GameDirectorTwo>("GameDirector");
         HotSpot hotspot = director.hotspotObjects[0].GetComponent<HotSpot>();
         Program.Drag(10f, 0f, 1.2f);
         Program.Wait(3f);
         Assert.True(hotspot.isSpawned);
+        Program.Wait(2f);
+        Assert.True(director.UiAnimation.GetBool("UIHyper"));
         Program.Wait(3f);
         Assert.False(hotspot.isSpawned);
         Assert.False(director.StartExperience);
         Assert.False(director.UiAnimation.GetBool("UserFound"));
+        Assert.False(director.UiAnimation.GetBool("UIHyper"));
+
+        // The next visitor's session starts clean: the stopped sequence does not finish into it.
+        Program.Drag(10f, 0f, 1.2f);
+        Program.Wait(3f);
+        Assert.True(hotspot.isSpawned);
+        Assert.Equal(0, director.totalHotspotsPlayed);
     }
 
     // A shoe that follows a turntable, two hotspots on its front and back, and a sensor that the
@@ -266,8 +279,10 @@ public class ExhibitTests
 
         ticks[0].SetActive(true);
         ticks[2].SetActive(true);
-        ticks[3].SetActive(true);
+        director.Lightlock = true;
         Play.Frames(1);
+        Assert.False(director.ResetApp);
+        Program.Wait(1.1f);
         Assert.True(director.ResetApp);
         Assert.All(ticks, t => Assert.False(t.activeSelf));
 

@@ -142,7 +142,9 @@ public class SettingsTests
     {
         string folder = Directory.CreateTempSubdirectory().FullName;
         string image = Path.Combine(folder, "layout.png");
-        File.WriteAllBytes(image, Png(6, 4));
+        File.WriteAllBytes(image, Png(3743, 2042));
+        string small = Path.Combine(folder, "small.png");
+        File.WriteAllBytes(small, Png(1300, 300));
         string notImage = Path.Combine(folder, "notes.png");
         File.WriteAllText(notImage, "not an image");
         Play.Scene("SetupScene");
@@ -151,10 +153,10 @@ public class SettingsTests
         List<Sprite> handedOut = null;
         textures.OnTextureUpdated += (texture, sprites) => handedOut = sprites;
 
-        Console.SetIn(new StringReader(image + "\n" + notImage + "\n" + Path.Combine(folder, "missing.png") + "\n\n"));
+        Console.SetIn(new StringReader(image + "\n" + notImage + "\n" + Path.Combine(folder, "missing.png") + "\n\n" + small + "\n"));
         Program.Run("click browse");
         Texture2D loaded = textures.currentTexture;
-        Assert.Equal((6, 4), (loaded.width, loaded.height));
+        Assert.Equal((3743, 2042), (loaded.width, loaded.height));
         Assert.Equal(new[] { "Title", "Rubber", "LightStrike", "Glass Fiber", "EngMesh", "Rubber Message", "LightStrike Message", "Glass Fiber Message", "EngMesh Message", "CTA", "CTA2" }, handedOut.Select(s => s.name));
         Sprite cta = Program.Find<Image>("CTA").sprite;
         Assert.Equal("CTA", cta.name);
@@ -166,6 +168,11 @@ public class SettingsTests
         Assert.Same(loaded, textures.currentTexture);
         Program.Run("click browse");
         Assert.Same(loaded, textures.currentTexture);
+
+        // An image smaller than the layout gives the slices that fit in it.
+        Program.Run("click browse");
+        Assert.Equal(new[] { "CTA" }, handedOut.Select(s => s.name));
+        Assert.Equal((1300, 300), (Program.Find<Image>("CTA").sprite.texture.width, textures.currentTexture.height));
     }
 
     // A grey PNG of that size.

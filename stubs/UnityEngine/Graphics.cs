@@ -133,6 +133,12 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
+            // A rect outside the texture gives no sprite, only an error, as in Unity.
+            if (rect.x < 0 || rect.y < 0 || rect.x + rect.width > texture.width || rect.y + rect.height > texture.height)
+            {
+                Debug.LogError($"Could not create a sprite ({rect.x}, {rect.y}, {rect.width}, {rect.height}) from a {texture.width}x{texture.height} texture.");
+                return null;
+            }
             return new Sprite { texture = texture, rect = rect, pivot = pivot };
         }
     }

@@ -185,6 +185,12 @@ namespace UnityEngine
             return MathF.Abs(f);
         }
 
+        // The shortest signed turn from current to target, in degrees.
+        public static float DeltaAngle(float current, float target)
+        {
+            return ((target - current) % 360f + 540f) % 360f - 180f;
+        }
+
         // Halves go to the even number, as in Unity.
         public static float Round(float f)
         {

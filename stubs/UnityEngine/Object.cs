@@ -169,6 +169,11 @@ namespace UnityEngine
             return coroutine;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            Engine.coroutines.Remove(routine);
+        }
+
         internal void Enable()
         {
             if (!awoken)
