@@ -172,7 +172,8 @@ public class SettingsTests
         // An image smaller than the layout gives the slices that fit in it.
         Program.Run("click browse");
         Assert.Equal(new[] { "CTA" }, handedOut.Select(s => s.name));
-        Assert.Equal((1300, 300), (Program.Find<Image>("CTA").sprite.texture.width, textures.currentTexture.height));
+        Assert.Equal((1300, 300), (textures.currentTexture.width, textures.currentTexture.height));
+        Assert.Same(textures.currentTexture, Program.Find<Image>("CTA").sprite.texture);
     }
 
     // A grey PNG of that size.
